@@ -119,7 +119,7 @@ namespace RMPD8
                 // replies.
                 clientlistener = new UdpClient(54330);
 
-                IPAddress multicastaddress = IPAddress.Parse("239.192.0.64");
+                IPAddress multicastaddress = IPAddress.Parse(Environment.GetEnvironmentVariable("RMPD8_DISCOVERY_ADDRESS") ?? "239.192.0.64");
 
                 clientlistener.EnableBroadcast = true;
                 iplept = new IPEndPoint(multicastaddress, 54330);
