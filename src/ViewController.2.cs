@@ -24,7 +24,7 @@ namespace RMPD8
 		private static ManualResetEvent receiveDone = new ManualResetEvent(false);
 
         private static string response = string.Empty;
-		private static string ReceivedString = null;
+		private static string[] ReceivedString = new string[8];
 
         private NetworkStream[] stm = new NetworkStream[8];
 
@@ -745,13 +745,11 @@ namespace RMPD8
             int nn = StreamID;
             int pos = 0;
             EventArgs eventArgs = new System.EventArgs();
-            // ReceivedString is one static buffer shared by all units, so partial lines from two
-            // connected units arriving interleaved are joined into one line.
-            ReceivedString += Input;
-            string strbuf = ReceivedString;
-            // The test is "> 0", not ">= 0", so a buffer starting with LF stops the loop and the
-            // remainder is kept in ReceivedString until a later call.
-            while ((pos = strbuf.IndexOf(chLF)) > 0)
+            // ReceivedString keeps one buffer per unit, so lines from two connected units are
+            // never joined.
+            ReceivedString[StreamID] += Input;
+            string strbuf = ReceivedString[StreamID];
+            while ((pos = strbuf.IndexOf(chLF)) >= 0)
             {
                 string line = strbuf.Substring(0, pos + 1);
                 strbuf = strbuf.Substring(pos + 1);
@@ -978,6 +976,7 @@ namespace RMPD8
                                             DontUpdate = true;
                                             lGain[ii].Tag = (nint)30;
                                             lGain[ii].IntValue = 30;
+                                            knob_ValueChanged(lGain[ii], eventArgs);
                                             // Line mode caps gain at 30, so the cached gain is
                                             // clamped too, keeping it consistent with the slider
                                             // when this unit is shown again.
@@ -1035,7 +1034,7 @@ namespace RMPD8
             }
             // Whatever follows the last LF is kept for the next call so a line split across reads
             // is parsed once complete.
-            ReceivedString = strbuf; 
+            ReceivedString[StreamID] = strbuf; 
  
         }
 
@@ -1112,7 +1111,7 @@ namespace RMPD8
                 {
                     bLine[nn].Layer.BackgroundColor = NSColor.Green.CGColor;
                     lGain[nn].MaxValue = 30d;
-                    if (lGain[nn].IntValue > 30)
+                    if (ChannelGain[UnitId, nn] > 30)
                     {
                         // Same clamp as on a line-mode reply, so a stored gain above 30 is cut
                         // when a line-mode unit is shown.

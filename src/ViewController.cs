@@ -347,11 +347,9 @@ namespace RMPD8
                     // Port 49280 is the unit's text control port; commands and replies are
                     // LF-terminated ASCII lines.
                     IPEndPoint remoteEP = new IPEndPoint(IPAddress.Parse(UnitIP[UnitId]), 49280); // control port
+                    connectDone.Reset();
                     clientSocket[UnitId].BeginConnect(remoteEP, new AsyncCallback(ConnectCallback), clientSocket[UnitId]);
 
-                    // Reset happens after BeginConnect; if the callback finishes before this, the
-                    // set is lost and a good connect is reported as a timeout.
-                    connectDone.Reset();
                     // Blocks the main thread for up to 2 s while ConnectCallback runs.
                     if (connectDone.WaitOne(TimeSpan.FromSeconds(2)))
                     {

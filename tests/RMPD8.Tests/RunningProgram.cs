@@ -20,11 +20,13 @@ namespace RMPD8.Tests
 		static readonly string Configuration = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.Name;
 
 		readonly Process process;
+		readonly int grace;
 		readonly List<string> lines = new List<string>();
 		int seen;
 
-		RunningProgram(string folder, string name, string args)
+		RunningProgram(string folder, string name, string args, int grace)
 		{
+			this.grace = grace;
 			string exe = Path.Combine(Root, folder, "bin", Configuration, "net48", name);
 			var info = new ProcessStartInfo("mono", "\"" + exe + "\" " + args)
 			{
@@ -43,9 +45,17 @@ namespace RMPD8.Tests
 
 		public static RunningProgram Panel()
 		{
-			var panel = new RunningProgram("src", "RMPD8.exe", "");
+			var panel = new RunningProgram("src", "RMPD8.exe", "", 3000);
 			panel.Expect("^== end ==$");
 			return panel;
+		}
+
+		// The unit stand-in, serving the units given as ADDRESS=NAME.
+		public static RunningProgram Units(string units)
+		{
+			var unit = new RunningProgram("stubs/RmpUnit", "RmpUnit.exe", units, 0);
+			unit.Expect("^discovery on ");
+			return unit;
 		}
 
 		public void Send(params string[] input)
@@ -129,7 +139,7 @@ namespace RMPD8.Tests
 			catch (IOException)
 			{
 			}
-			if (!process.WaitForExit(3000))
+			if (!process.WaitForExit(grace))
 				Kill();
 		}
 
