@@ -53,7 +53,7 @@ namespace RMPD8.Tests
 				var screen = panel.Screen();
 				Assert.StartsWith("slider 60 of 60", screen["sld_Gain_1"]);
 				Assert.StartsWith("text \"60\"", screen["lbl_GainText_1"]);
-				panel.Send("lbl_GainText_1 abc", "lbl_GainText_1 -4");
+				panel.Send("lbl_GainText_1 -4");
 				Assert.StartsWith("text \"0\"", panel.Screen()["lbl_GainText_1"]);
 				panel.Send("lbl_GainText_1 20", "lbl_GainText_1 abc");
 				Assert.StartsWith("text \"20\"", panel.Screen()["lbl_GainText_1"]);
