@@ -363,10 +363,11 @@ namespace RMPD8
                 objSender.StringValue = lGain[num].IntValue.ToString();
             if (!IsNumeric(objSender.StringValue))
                 objSender.StringValue = lGain[num].IntValue.ToString();
-                // Decimal input is rounded half up, e.g. "12.5" becomes 13.
-                if (objSender.StringValue.Contains("."))
+                // Input that is not a plain integer (decimal, exponent, digit grouping) is capped
+                // at MaxVal and rounded half up, e.g. "12.5" becomes 13.
+                if (!int.TryParse(objSender.StringValue, out _))
                 {
-                    int nn = (int) (0.5 + (Convert.ToDouble(objSender.StringValue)));
+                    int nn = (int) (0.5 + Math.Min(Convert.ToDouble(objSender.StringValue), MaxVal));
                     objSender.StringValue = nn.ToString();
                 }
                 if (Convert.ToInt32(objSender.StringValue) > MaxVal)

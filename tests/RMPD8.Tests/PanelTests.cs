@@ -57,6 +57,8 @@ namespace RMPD8.Tests
 				Assert.StartsWith("text \"0\"", panel.Screen()["lbl_GainText_1"]);
 				panel.Send("lbl_GainText_1 20", "lbl_GainText_1 abc");
 				Assert.StartsWith("text \"20\"", panel.Screen()["lbl_GainText_1"]);
+				panel.Send("lbl_GainText_1 1e3");
+				Assert.StartsWith("text \"60\"", panel.Screen()["lbl_GainText_1"]);
 			}
 		}
 
