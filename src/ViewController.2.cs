@@ -1247,6 +1247,7 @@ namespace RMPD8
                     if (clientSocket[WhichOne] != null)
                     {
                         clientSocket[WhichOne].Shutdown(SocketShutdown.Both);
+                        clientSocket[WhichOne].Close();
                         AddText("Client socket disconnected");
                     }
                 }

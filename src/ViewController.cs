@@ -341,6 +341,8 @@ namespace RMPD8
             {
                 try
                 {
+                    if (clientSocket[UnitId] != null)
+                        clientSocket[UnitId].Close();
                     clientSocket[UnitId] = new System.Net.Sockets.Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                     clientSocket[UnitId].SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive, true);
 
