@@ -237,6 +237,13 @@ namespace RMPD8
                                     if (pretty)
                                     {
                                         {
+                                            // Placeholders left by a first datagram that was no
+                                            // valid reply are replaced here, as a valid one would.
+                                            if (cboRemoteIP.Values[0].ToString() == "0.0.0.0")
+                                            {
+                                                cboRemoteIP.RemoveAll();
+                                                InitControls();
+                                            }
                                             cboRemoteIP.Add(str1);
                                             cboRemoteIP.Add(new NSString(value));
 
