@@ -211,40 +211,40 @@ namespace RMPD8
 		{
             NSButton b = (NSButton)sender;
 
-			int bcast = 0;
+			int ParmVal = 0;
             int num = (int)b.Tag;
             if (bPad[num].Layer.BackgroundColor == NSColor.LightGray.CGColor)
 			{
                 bPad[num].Layer.BackgroundColor = NSColor.Green.CGColor;
-				bcast = 1;
+				ParmVal = 1;
 			}
 			else
 			{
                 bPad[num].Layer.BackgroundColor = NSColor.LightGray.CGColor;
-                bcast = 0;
+                ParmVal = 0;
 			}
-			SendToRMP(cPad, num, bcast);
-            ChannelPad[UnitId, num] = bcast;
+			SendToRMP(cPad, num, ParmVal);
+            ChannelPad[UnitId, num] = ParmVal;
 		}
 
 		private void btn48Von_Click(object sender, EventArgs e)
 		{
             NSButton b = (NSButton)sender;
 
-            int bcast;
+            int ParmVal;
             int num = (int)b.Tag;
 			if (b48V[num].Layer.BackgroundColor == NSColor.LightGray.CGColor)
 			{
                 b48V[num].Layer.BackgroundColor = NSColor.Green.CGColor;
-				bcast = 1;
+				ParmVal = 1;
 			}
 			else
 			{
                 b48V[num].Layer.BackgroundColor = NSColor.LightGray.CGColor;
-				bcast = 0;
+				ParmVal = 0;
 			}
-			SendToRMP(c48VON, num, bcast);
-            Channel48Von[UnitId, num] = bcast;
+			SendToRMP(c48VON, num, ParmVal);
+            Channel48Von[UnitId, num] = ParmVal;
 		}
 
 
@@ -351,7 +351,7 @@ namespace RMPD8
             ChannelLine[UnitId, num] = ParmVal;
 		}
 
-		private void txtGain__KeyDown(object sender, EventArgs e)
+		private void txtGain_KeyDown(object sender, EventArgs e)
 		{
             NSTextField objSender = (NSTextField)sender;
             int num = (int)objSender.Tag;
@@ -422,15 +422,15 @@ namespace RMPD8
 				return;
 			}
 
-            string str1x = "";
+            string str = "";
             for (int nn = 0; nn < 8; nn++)
             {
-                str1x = "get " + ParameterNames[cGAIN] + " " + nn.ToString() + " 0" + strEnding;
+                str = "get " + ParameterNames[cGAIN] + " " + nn.ToString() + " 0" + strEnding;
 
-                byte[] blah1 = new ASCIIEncoding().GetBytes(str1x);
+                byte[] tx = new ASCIIEncoding().GetBytes(str);
                 try
                 {
-                    stm[UnitId].Write(blah1, 0, blah1.Length);
+                    stm[UnitId].Write(tx, 0, tx.Length);
                 }
                 catch
                 {
@@ -440,12 +440,12 @@ namespace RMPD8
 
             for (int nn = 0; nn < 8; nn++)
             {
-                str1x = "get " + ParameterNames[c48VON] + " " + nn.ToString() + " 0" + strEnding;
+                str = "get " + ParameterNames[c48VON] + " " + nn.ToString() + " 0" + strEnding;
 
-                byte[] blah2 = new ASCIIEncoding().GetBytes(str1x);
+                byte[] tx = new ASCIIEncoding().GetBytes(str);
                 try
                 {
-                    stm[UnitId].Write(blah2, 0, blah2.Length);
+                    stm[UnitId].Write(tx, 0, tx.Length);
                 }
                 catch
                 {
@@ -455,12 +455,12 @@ namespace RMPD8
 
             for (int nn = 0; nn < 8; nn++)
             {
-                str1x = "get " + ParameterNames[cHPF] + " " + nn.ToString() + " 0" + strEnding;
+                str = "get " + ParameterNames[cHPF] + " " + nn.ToString() + " 0" + strEnding;
 
-                byte[] blah3 = new ASCIIEncoding().GetBytes(str1x);
+                byte[] tx = new ASCIIEncoding().GetBytes(str);
                 try
                 {
-                    stm[UnitId].Write(blah3, 0, blah3.Length);
+                    stm[UnitId].Write(tx, 0, tx.Length);
                 }
                 catch (Exception ex)
                 {
@@ -470,12 +470,12 @@ namespace RMPD8
 
             for (int nn = 0; nn < 8; nn++)
             {
-                str1x = "get " + ParameterNames[cPad] + " " + nn.ToString() + " 0" + strEnding;
+                str = "get " + ParameterNames[cPad] + " " + nn.ToString() + " 0" + strEnding;
 
-                byte[] blah4 = new ASCIIEncoding().GetBytes(str1x);
+                byte[] tx = new ASCIIEncoding().GetBytes(str);
                 try
                 {
-                    stm[UnitId].Write(blah4, 0, blah4.Length);
+                    stm[UnitId].Write(tx, 0, tx.Length);
                 }
                 catch (Exception ex)
                 {
@@ -485,12 +485,12 @@ namespace RMPD8
 
             for (int nn = 0; nn < 8; nn++)
             {
-                str1x = "get " + ParameterNames[cPol] + " " + nn.ToString() + " 0" + strEnding;
+                str = "get " + ParameterNames[cPol] + " " + nn.ToString() + " 0" + strEnding;
 
-                byte[] blah5 = new ASCIIEncoding().GetBytes(str1x);
+                byte[] tx = new ASCIIEncoding().GetBytes(str);
                 try
                 {
-                    stm[UnitId].Write(blah5, 0, blah5.Length);
+                    stm[UnitId].Write(tx, 0, tx.Length);
                 }
                 catch (Exception ex)
                 {
@@ -500,12 +500,12 @@ namespace RMPD8
 
             for (int nn = 0; nn < 8; nn++)
             {
-                str1x = "get " + ParameterNames[cGC] + " " + nn.ToString() + " 0" + strEnding;
+                str = "get " + ParameterNames[cGC] + " " + nn.ToString() + " 0" + strEnding;
 
-                byte[] blah5 = new ASCIIEncoding().GetBytes(str1x);
+                byte[] tx = new ASCIIEncoding().GetBytes(str);
                 try
                 {
-                    stm[UnitId].Write(blah5, 0, blah5.Length);
+                    stm[UnitId].Write(tx, 0, tx.Length);
                 }
                 catch (Exception ex)
                 {
@@ -519,12 +519,12 @@ namespace RMPD8
                 // others keep "--".
                 if (bGC[nn].Layer.BackgroundColor != NSColor.LightGray.CGColor)
                 {
-                    str1x = "get " + ParameterNames[cGCValue] + " " + nn.ToString() + " 0" + strEnding;
+                    str = "get " + ParameterNames[cGCValue] + " " + nn.ToString() + " 0" + strEnding;
 
-                    byte[] blah5 = new ASCIIEncoding().GetBytes(str1x);
+                    byte[] tx = new ASCIIEncoding().GetBytes(str);
                     try
                     {
-                        stm[UnitId].Write(blah5, 0, blah5.Length);
+                        stm[UnitId].Write(tx, 0, tx.Length);
                     }
                     catch (Exception ex)
                     {
@@ -535,12 +535,12 @@ namespace RMPD8
 
             for (int nn = 0; nn < 8; nn++)
             {
-                str1x = "get " + ParameterNames[cLine] + " " + nn.ToString() + " 0" + strEnding;
+                str = "get " + ParameterNames[cLine] + " " + nn.ToString() + " 0" + strEnding;
 
-                byte[] blah6 = new ASCIIEncoding().GetBytes(str1x);
+                byte[] tx = new ASCIIEncoding().GetBytes(str);
                 try
                 {
-                    stm[UnitId].Write(blah6, 0, blah6.Length);
+                    stm[UnitId].Write(tx, 0, tx.Length);
                 }
                 catch (Exception ex)
                 {
@@ -550,12 +550,12 @@ namespace RMPD8
 
             for (int nn = 0; nn < 8; nn++)
             {
-                str1x = "get " + ParameterNames[cName] + " " + nn.ToString() + " 0" + strEnding;
+                str = "get " + ParameterNames[cName] + " " + nn.ToString() + " 0" + strEnding;
 
-                byte[] blah6 = new ASCIIEncoding().GetBytes(str1x);
+                byte[] tx = new ASCIIEncoding().GetBytes(str);
                 try
                 {
-                    stm[UnitId].Write(blah6, 0, blah6.Length);
+                    stm[UnitId].Write(tx, 0, tx.Length);
                 }
                 catch (Exception ex)
                 {
@@ -564,11 +564,11 @@ namespace RMPD8
             }
 
             // FPLock is device-wide, so it is queried once, not per channel.
-            str1x = "get IO:Event/Dev/FPLock 0 0" + strEnding;
-            byte[] blah7 = new ASCIIEncoding().GetBytes(str1x);
+            str = "get IO:Event/Dev/FPLock 0 0" + strEnding;
+            byte[] txLock = new ASCIIEncoding().GetBytes(str);
             try
             {
-                stm[UnitId].Write(blah7, 0, blah7.Length);
+                stm[UnitId].Write(txLock, 0, txLock.Length);
             }
             catch (Exception ex)
             {
@@ -923,11 +923,11 @@ namespace RMPD8
                                     });
                                     // When gain compensation reads as on, the compensation value
                                     // is requested at once so its label shows the unit's figure.
-                                    string str1x = "get " + ParameterNames[cGCValue] + " " + ii.ToString() + " 0" + strEnding;
-                                    byte[] blah = new ASCIIEncoding().GetBytes(str1x);
+                                    string str = "get " + ParameterNames[cGCValue] + " " + ii.ToString() + " 0" + strEnding;
+                                    byte[] tx = new ASCIIEncoding().GetBytes(str);
                                     try
                                     {
-                                        stm[UnitId].Write(blah, 0, blah.Length);
+                                        stm[UnitId].Write(tx, 0, tx.Length);
                                     }
                                     catch (Exception ex)
                                     {
@@ -1075,8 +1075,8 @@ namespace RMPD8
             // Load the screen
             for (int nn = 0; nn < 8; nn++)
             {
-                int val48von = Channel48Von[UnitId, nn];
-                if (val48von == 0)
+                int val = Channel48Von[UnitId, nn];
+                if (val == 0)
                 {
                     b48V[nn].Layer.BackgroundColor = NSColor.LightGray.CGColor;
                 }
@@ -1084,8 +1084,8 @@ namespace RMPD8
                 {
                     b48V[nn].Layer.BackgroundColor = NSColor.Green.CGColor;
                 }
-                val48von = ChannelPad[UnitId,nn];
-                if (val48von == 0)
+                val = ChannelPad[UnitId,nn];
+                if (val == 0)
                 {
                     bPad[nn].Layer.BackgroundColor = NSColor.LightGray.CGColor;
                 }
@@ -1093,8 +1093,8 @@ namespace RMPD8
                 {
                     bPad[nn].Layer.BackgroundColor = NSColor.Green.CGColor;
                 }
-                val48von = ChannelPol[UnitId, nn];
-                if (val48von == 0)
+                val = ChannelPol[UnitId, nn];
+                if (val == 0)
                 {
                     bPol[nn].Layer.BackgroundColor = NSColor.LightGray.CGColor;
                 }
@@ -1102,8 +1102,8 @@ namespace RMPD8
                 {
                     bPol[nn].Layer.BackgroundColor = Orange;
                 }
-                val48von = ChannelLine[UnitId, nn];
-                if (val48von == 0)
+                val = ChannelLine[UnitId, nn];
+                if (val == 0)
                 {
                     bLine[nn].Layer.BackgroundColor = NSColor.LightGray.CGColor;
                     lGain[nn].MaxValue = 60d;
@@ -1123,8 +1123,8 @@ namespace RMPD8
                     }
 
                 }
-                val48von = ChannelHPF[UnitId, nn];
-                if (val48von == 0)
+                val = ChannelHPF[UnitId, nn];
+                if (val == 0)
                 {
                     bHPF[nn].Layer.BackgroundColor = NSColor.LightGray.CGColor;
                 }
@@ -1132,8 +1132,8 @@ namespace RMPD8
                 {
                     bHPF[nn].Layer.BackgroundColor = NSColor.Green.CGColor;
                 }
-                val48von = ChannelGC[UnitId, nn];
-                if (val48von == 0)
+                val = ChannelGC[UnitId, nn];
+                if (val == 0)
                 {
                     bGC[nn].Layer.BackgroundColor = NSColor.LightGray.CGColor;
 
@@ -1144,12 +1144,12 @@ namespace RMPD8
                 }
                 lGCText[nn].StringValue = ChannelGCValue[UnitId, nn];
                 lChannel[nn].StringValue = ChannelNames[UnitId, nn];
-                val48von = ChannelGain[UnitId, nn];
+                val = ChannelGain[UnitId, nn];
                 // Set for each channel because knob_ValueChanged clears it after every call;
                 // loading the screen must not echo values back to the unit.
                 DontUpdate = true;
-                lGain[nn].Tag = val48von;
-                lGain[nn].IntValue = val48von;
+                lGain[nn].Tag = val;
+                lGain[nn].IntValue = val;
                 EventArgs eventArgs = new System.EventArgs();
                 knob_ValueChanged(lGain[nn], eventArgs);
             }

@@ -24,10 +24,10 @@ namespace RMPD8
                 int pp = 0;
 
                 UdpClient clientlistener;
-                IPEndPoint iplept;
+                IPEndPoint multicastEP;
                 IPEndPoint responseEp;
                 Socket sock1;
-                byte[] loopch = new byte[100];
+                byte[] packet = new byte[100];
 
                 string response;
 
@@ -49,71 +49,71 @@ namespace RMPD8
                 pp = 0;
 
 
-                loopch[nn++] = Convert.ToByte('Y');    // Y
-                loopch[nn++] = Convert.ToByte('S');     // S
-                loopch[nn++] = Convert.ToByte('D');     // D
-                loopch[nn++] = Convert.ToByte('P');     // P
-                loopch[nn++] = 0;
+                packet[nn++] = Convert.ToByte('Y');    // Y
+                packet[nn++] = Convert.ToByte('S');     // S
+                packet[nn++] = Convert.ToByte('D');     // D
+                packet[nn++] = Convert.ToByte('P');     // P
+                packet[nn++] = 0;
                 // pp is the position of the length byte, filled in once the packet is built.
                 pp = nn;
-                loopch[nn++] = 0;                 // PKTLEN
-                loopch[nn++] = 0;                 // PKTLEN
-                loopch[nn++] = 4;
+                packet[nn++] = 0;                 // PKTLEN
+                packet[nn++] = 0;                 // PKTLEN
+                packet[nn++] = 4;
                 // Fails if the shown local address is not a valid IPv4 address.
                 byte[] IPAdd = IPAddress.Parse(txtMyIP.StringValue).GetAddressBytes();
-                loopch[nn++] = IPAdd[0];                 // IP Add
-                loopch[nn++] = IPAdd[1];                 // IP Add
-                loopch[nn++] = IPAdd[2];                 // IP Add
-                loopch[nn++] = IPAdd[3];                 // IP Add
+                packet[nn++] = IPAdd[0];                 // IP Add
+                packet[nn++] = IPAdd[1];                 // IP Add
+                packet[nn++] = IPAdd[2];                 // IP Add
+                packet[nn++] = IPAdd[3];                 // IP Add
                 // The address field is 16 bytes; an IPv4 address fills the first 4 and the rest is
                 // zero.
                 for (int i = 4; i < 16; i++)
                 {
-                    loopch[nn++] = 0; // 16 bytes for IP Address
+                    packet[nn++] = 0; // 16 bytes for IP Address
                 }
                 string MyMac = txtMacID.StringValue;
                 // The hardware address string is read as six two-digit hex bytes; a shorter string
                 // throws.
-                loopch[nn++] = Convert.ToByte(MyMac.Substring(0, 2),16);
-                loopch[nn++] = Convert.ToByte(MyMac.Substring(2, 2), 16);
-                loopch[nn++] = Convert.ToByte(MyMac.Substring(4, 2), 16);
-                loopch[nn++] = Convert.ToByte(MyMac.Substring(6, 2), 16);
-                loopch[nn++] = Convert.ToByte(MyMac.Substring(8, 2), 16);
-                loopch[nn++] = Convert.ToByte(MyMac.Substring(10, 2), 16);
+                packet[nn++] = Convert.ToByte(MyMac.Substring(0, 2),16);
+                packet[nn++] = Convert.ToByte(MyMac.Substring(2, 2), 16);
+                packet[nn++] = Convert.ToByte(MyMac.Substring(4, 2), 16);
+                packet[nn++] = Convert.ToByte(MyMac.Substring(6, 2), 16);
+                packet[nn++] = Convert.ToByte(MyMac.Substring(8, 2), 16);
+                packet[nn++] = Convert.ToByte(MyMac.Substring(10, 2), 16);
 
-                loopch[nn++] = 8;  // Card Code
-                loopch[nn++] = Convert.ToByte('_');
-                loopch[nn++] = Convert.ToByte('y');
-                loopch[nn++] = Convert.ToByte('p');
-                loopch[nn++] = Convert.ToByte('a');
-                loopch[nn++] = Convert.ToByte('-');
-                loopch[nn++] = Convert.ToByte('s');
-                loopch[nn++] = Convert.ToByte('c');
-                loopch[nn++] = Convert.ToByte('p');
-                loopch[nn++] = 0;
-                loopch[nn++] = 18;
-                loopch[nn++] = 4;
-                loopch[nn++] = Convert.ToByte('N');
-                loopch[nn++] = Convert.ToByte('E');
-                loopch[nn++] = Convert.ToByte('V');
-                loopch[nn++] = Convert.ToByte('E');
-                loopch[nn++] = 7;
-                loopch[nn++] = Convert.ToByte('C');     // C
-                loopch[nn++] = Convert.ToByte('o');     // o
-                loopch[nn++] = Convert.ToByte('n');     // n
-                loopch[nn++] = Convert.ToByte('t');     // t
-                loopch[nn++] = Convert.ToByte('r');     // r
-                loopch[nn++] = Convert.ToByte('o');     // o
-                loopch[nn++] = Convert.ToByte('l');     // l
-                loopch[nn++] = 4;
-                loopch[nn++] = Convert.ToByte('Y');     // Y
-                loopch[nn++] = Convert.ToByte('0');     // 0
-                loopch[nn++] = Convert.ToByte('0');     // 0
-                loopch[nn++] = Convert.ToByte('0');     // 0
+                packet[nn++] = 8;  // Card Code
+                packet[nn++] = Convert.ToByte('_');
+                packet[nn++] = Convert.ToByte('y');
+                packet[nn++] = Convert.ToByte('p');
+                packet[nn++] = Convert.ToByte('a');
+                packet[nn++] = Convert.ToByte('-');
+                packet[nn++] = Convert.ToByte('s');
+                packet[nn++] = Convert.ToByte('c');
+                packet[nn++] = Convert.ToByte('p');
+                packet[nn++] = 0;
+                packet[nn++] = 18;
+                packet[nn++] = 4;
+                packet[nn++] = Convert.ToByte('N');
+                packet[nn++] = Convert.ToByte('E');
+                packet[nn++] = Convert.ToByte('V');
+                packet[nn++] = Convert.ToByte('E');
+                packet[nn++] = 7;
+                packet[nn++] = Convert.ToByte('C');     // C
+                packet[nn++] = Convert.ToByte('o');     // o
+                packet[nn++] = Convert.ToByte('n');     // n
+                packet[nn++] = Convert.ToByte('t');     // t
+                packet[nn++] = Convert.ToByte('r');     // r
+                packet[nn++] = Convert.ToByte('o');     // o
+                packet[nn++] = Convert.ToByte('l');     // l
+                packet[nn++] = 4;
+                packet[nn++] = Convert.ToByte('Y');     // Y
+                packet[nn++] = Convert.ToByte('0');     // 0
+                packet[nn++] = Convert.ToByte('0');     // 0
+                packet[nn++] = Convert.ToByte('0');     // 0
                 // Length is the count of bytes after the length byte itself, worked out from the
                 // final write position.
-                loopch[pp] = (byte)(nn - pp - 1);
-                loopch[nn] = 0;
+                packet[pp] = (byte)(nn - pp - 1);
+                packet[nn] = 0;
 
                 // The same socket on port 54330 both sends the multicast request and receives
                 // replies.
@@ -122,7 +122,7 @@ namespace RMPD8
                 IPAddress multicastaddress = IPAddress.Parse(Environment.GetEnvironmentVariable("RMPD8_DISCOVERY_ADDRESS") ?? "239.192.0.64");
 
                 clientlistener.EnableBroadcast = true;
-                iplept = new IPEndPoint(multicastaddress, 54330);
+                multicastEP = new IPEndPoint(multicastaddress, 54330);
                 // Each Receive waits 1 s; the timeout exception ends the listen loop below.
                 clientlistener.Client.ReceiveTimeout = 1000;
                 responseEp = new IPEndPoint(IPAddress.Any, 0);
@@ -150,7 +150,7 @@ namespace RMPD8
                             {
                                 try
                                 {
-                                    int result = clientlistener.Send(loopch, nn, iplept);
+                                    int result = clientlistener.Send(packet, nn, multicastEP);
                                 }
                                 catch
                                 {
@@ -180,12 +180,12 @@ namespace RMPD8
 
                         if (data[57] != 0) // this is the length for the Card Name, which is optional in the reply
                         {
-                            string str1 = "";
+                            string name = "";
                             for (int i = 0; i < data[57] && 58 + i < response.Length; i++)
                             {
-                                str1 += response[58 + i];
+                                name += response[58 + i];
                             }
-                            cboRemoteIP.Add(new NSString(str1));
+                            cboRemoteIP.Add(new NSString(name));
                         }
                         else
                         {
@@ -211,30 +211,30 @@ namespace RMPD8
                             {
                                 if (data[2] == (byte)'D')
                                 {
-                                    string value = "No Name";
+                                    string name = "No Name";
                                     UnitId = 0;
                                     if (data[57] != 0) // this is the length for the Card Name, which is optional in the reply
                                     {
-                                        value = "";
+                                        name = "";
                                         for (int i = 0; i < data[57] && 58 + i < response.Length; i++)
                                         {
-                                            value += response[58 + i];
+                                            name += response[58 + i];
                                         }
                                     }
-                                    bool pretty = true;
+                                    bool isNew = true;
 
-                                    NSString str1 = (NSString)((data[8]).ToString() + "." + data[9].ToString() + "." + data[10].ToString() + "." + data[11].ToString());
+                                    NSString address = (NSString)((data[8]).ToString() + "." + data[9].ToString() + "." + data[10].ToString() + "." + data[11].ToString());
 
                                     // Replies from an address already listed are skipped.
                                     for (int i = 0; i < cboRemoteIP.Count; i++)
                                     {
-                                        if ((string)str1 == cboRemoteIP.Values[i].ToString())
+                                        if ((string)address == cboRemoteIP.Values[i].ToString())
                                         {
-                                            pretty = false;
+                                            isNew = false;
                                         }
                                     }
 
-                                    if (pretty)
+                                    if (isNew)
                                     {
                                         {
                                             // Placeholders left by a first datagram that was no
@@ -244,8 +244,8 @@ namespace RMPD8
                                                 cboRemoteIP.RemoveAll();
                                                 InitControls();
                                             }
-                                            cboRemoteIP.Add(str1);
-                                            cboRemoteIP.Add(new NSString(value));
+                                            cboRemoteIP.Add(address);
+                                            cboRemoteIP.Add(new NSString(name));
 
                                         }
                                     }

@@ -275,7 +275,7 @@ namespace RMPD8
 
                 lGainText[n].StringValue = "0";
                 lGainText[n].Editable = true;
-                lGainText[n].Activated += txtGain__KeyDown;
+                lGainText[n].Activated += txtGain_KeyDown;
                 lGainText[n].Tag = n;
 
                 lGCText[n].Alignment = NSTextAlignment.Center;
