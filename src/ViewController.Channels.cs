@@ -142,11 +142,10 @@ namespace RMPD8
 
 		private void knob_Clicked(object Sender, EventArgs e)
 		{
-			NSSlider kb = (NSSlider)Sender;
 			int num = 0;
 			for (num = 0; num < 8; num++)
 			{
-				if (Sender == (object)lGain[num])
+				if (Sender == lGain[num])
 					break;
 			}
 			for (int i = 0; i < 8; i++)
@@ -163,7 +162,7 @@ namespace RMPD8
 			lGain[num].Layer.BackgroundColor = LightGreen;
 			// Tag is seeded with the current value so the step limit in knob_ValueChanged measures
 			// from here.
-			lGain[num].Tag = (nint) lGain[num].IntValue;
+			lGain[num].Tag = lGain[num].IntValue;
 
 		}
 		
@@ -176,7 +175,7 @@ namespace RMPD8
 			NSSlider kb = (NSSlider)Sender;
 			for (num = 0; num < 8; num++)
 			{
-				if (Sender == (object)lGain[num])
+				if (Sender == lGain[num])
 					break;
 			}
 			// A jump of more than one step from the last value is reduced to a single step toward
@@ -190,7 +189,7 @@ namespace RMPD8
 					kb.IntValue = (int)kb.Tag - 1;
 			}
             // Tag holds the last accepted gain and is the reference point for the next step limit.
-            kb.Tag = (nint)kb.IntValue;
+            kb.Tag = kb.IntValue;
             lGainText[num].StringValue = kb.IntValue.ToString();
 
 
@@ -332,7 +331,7 @@ namespace RMPD8
                 if (lGain[num].IntValue > 30)
 				{
 		            DontUpdate = true;
-                    lGain[num].Tag = (nint) 30;
+                    lGain[num].Tag = 30;
                     lGain[num].IntValue = 30;
                 }
 				ParmVal = 1;
@@ -380,7 +379,7 @@ namespace RMPD8
 
             // Tag is set to the target first so the step limit in knob_ValueChanged lets the typed
             // value through in one move.
-            lGain[num].Tag = (nint) Convert.ToInt32(objSender.StringValue); ;
+            lGain[num].Tag = Convert.ToInt32(objSender.StringValue);
             for (int i = 0; i < 8; i++)
             {
                 lGain[i].Layer.BackgroundColor = NSColor.LightGray.CGColor;
@@ -743,7 +742,6 @@ namespace RMPD8
 
         private void ParseReceivedLine(string Input, int StreamID)
         {
-            int nn = StreamID;
             int pos = 0;
             EventArgs eventArgs = new System.EventArgs();
             // ReceivedString keeps one buffer per unit, so lines from two connected units are
@@ -760,8 +758,7 @@ namespace RMPD8
                 // extracted line.
                 if (line.IndexOf(chEnding) + 1 == line.Length)
                 {
-                    string ln = line;
-                    ln = ln.Substring(0, ln.Length - 1); // trim off line ending
+                    string ln = line.Substring(0, line.Length - 1); // trim off line ending
 					char[] separators = new char[] { ' ', ',', '\t' };
 					string[] words = ln.Split(separators);
 					// A reply needs at least six words: status, verb, parameter path, channel, a
@@ -781,8 +778,8 @@ namespace RMPD8
 						{
 							int ii = Convert.ToInt32(words[3]);
 							int val = Convert.ToInt32(words[5]);
-							Channel48Von[nn, ii] = val;
-                            if (nn == UnitId)
+							Channel48Von[StreamID, ii] = val;
+                            if (StreamID == UnitId)
                             {
                                 if (val == 0)
                                 {
@@ -805,8 +802,8 @@ namespace RMPD8
 						if (words[2] == strGain)
 						{
 							int ii = Convert.ToInt32(words[3]);
-							ChannelGain[nn, ii] = Convert.ToInt32(words[5]);
-                            if (nn == UnitId)
+							ChannelGain[StreamID, ii] = Convert.ToInt32(words[5]);
+                            if (StreamID == UnitId)
                             {
                                 InvokeOnMainThread(() =>
                                 {
@@ -835,8 +832,8 @@ namespace RMPD8
 						{
 							int ii = Convert.ToInt32(words[3]);
 							int val = Convert.ToInt32(words[5]);
-							ChannelHPF[nn, ii] = Convert.ToInt32(words[5]);
-                            if (nn == UnitId)
+							ChannelHPF[StreamID, ii] = val;
+                            if (StreamID == UnitId)
                             {
                                 if (val == 0)
                                 {
@@ -858,8 +855,8 @@ namespace RMPD8
 						{
 							int ii = Convert.ToInt32(words[3]);
                             int val = Convert.ToInt32(words[5]);
-							ChannelPad[nn, ii] = val;
-                            if (nn == UnitId)
+							ChannelPad[StreamID, ii] = val;
+                            if (StreamID == UnitId)
                             {
                                 if (val == 0)
                                 {
@@ -881,8 +878,8 @@ namespace RMPD8
 						{
 							int ii = Convert.ToInt32(words[3]);
                             int val = Convert.ToInt32(words[5]);
-							ChannelPol[nn, ii] = val;
-                            if (nn == UnitId)
+							ChannelPol[StreamID, ii] = val;
+                            if (StreamID == UnitId)
                             {
                                 if (val == 0)
                                 {
@@ -904,8 +901,8 @@ namespace RMPD8
 						{
 							int ii = Convert.ToInt32(words[3]);
                             int val = Convert.ToInt32(words[5]);
-							ChannelGC[nn, ii] = val;
-                            if (nn == UnitId)
+							ChannelGC[StreamID, ii] = val;
+                            if (StreamID == UnitId)
                             {
                                 if (val == 0)
                                 {
@@ -940,8 +937,8 @@ namespace RMPD8
 						{
 							int ii = Convert.ToInt32(words[3]);
 							// The raw word is stored; only the label copy has a stray LF removed.
-							ChannelGCValue[nn,ii] = words[5];
-                            if (nn == UnitId)
+							ChannelGCValue[StreamID,ii] = words[5];
+                            if (StreamID == UnitId)
                             {
                                 InvokeOnMainThread(() =>
                                 {
@@ -953,8 +950,8 @@ namespace RMPD8
 						{
 							int ii = Convert.ToInt32(words[3]);
 							int val = Convert.ToInt32(words[5]);
-							ChannelLine[nn, ii] = val;
-                            if (nn == UnitId)
+							ChannelLine[StreamID, ii] = val;
+                            if (StreamID == UnitId)
                             {
                                 if (val == 0)
                                 {
@@ -975,13 +972,13 @@ namespace RMPD8
                                         if (lGain[ii].IntValue > 30)
                                         {
                                             DontUpdate = true;
-                                            lGain[ii].Tag = (nint)30;
+                                            lGain[ii].Tag = 30;
                                             lGain[ii].IntValue = 30;
                                             knob_ValueChanged(lGain[ii], eventArgs);
                                             // Line mode caps gain at 30, so the cached gain is
                                             // clamped too, keeping it consistent with the slider
                                             // when this unit is shown again.
-                                            ChannelGain[nn, ii] = 30;
+                                            ChannelGain[StreamID, ii] = 30;
                                         }
                                     });
 
@@ -991,8 +988,8 @@ namespace RMPD8
 						if (words[2] == strFPLock)
 						{
 							int val = Convert.ToInt32(words[5]);
-							UnitFPLock[nn] = val;
-                            if (nn == UnitId)
+							UnitFPLock[StreamID] = val;
+                            if (StreamID == UnitId)
                             {
                                 if(val == 0)
                                 {
@@ -1020,8 +1017,8 @@ namespace RMPD8
 							// only the first two words are kept, so "A B C" becomes "A_B".
 							if (wl > 6)
 								str += "_" + words[6];
-							ChannelNames[nn, ii] = str;
-                            if (nn == UnitId)
+							ChannelNames[StreamID, ii] = str;
+                            if (StreamID == UnitId)
                             {
                                 InvokeOnMainThread(() =>
                                 {
@@ -1117,7 +1114,7 @@ namespace RMPD8
                         // Same clamp as on a line-mode reply, so a stored gain above 30 is cut
                         // when a line-mode unit is shown.
                         DontUpdate = true;
-                        lGain[nn].Tag = (nint)30;
+                        lGain[nn].Tag = 30;
                         lGain[nn].IntValue = 30;
                         ChannelGain[UnitId, nn] = 30;
                     }

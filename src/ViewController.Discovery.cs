@@ -45,8 +45,6 @@ namespace RMPD8
                 bUnitID[0].Layer.BackgroundColor = col_NewYellow;
                 UnitId = 0;
 
-                nn = 0;
-                pp = 0;
 
 
                 packet[nn++] = Convert.ToByte('Y');    // Y
@@ -145,12 +143,12 @@ namespace RMPD8
 
                             // The interface index is given in network byte order to pick which
                             // adapter sends the multicast.
-                            sock1.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastInterface, IPAddress.HostToNetworkOrder((Int32)ip4.Index));
+                            sock1.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastInterface, IPAddress.HostToNetworkOrder(ip4.Index));
 
                             {
                                 try
                                 {
-                                    int result = clientlistener.Send(packet, nn, multicastEP);
+                                    clientlistener.Send(packet, nn, multicastEP);
                                 }
                                 catch
                                 {
@@ -176,7 +174,7 @@ namespace RMPD8
                         // The first valid reply replaces the placeholders; the combo then holds
                         // address/name pairs at even/odd positions.
                         cboRemoteIP.RemoveAll();
-                        cboRemoteIP.Add(new NSString((data[8]).ToString() + "." + data[9].ToString() + "." + data[10].ToString() + "." + data[11].ToString()));
+                        cboRemoteIP.Add(new NSString(data[8].ToString() + "." + data[9].ToString() + "." + data[10].ToString() + "." + data[11].ToString()));
 
                         if (data[57] != 0) // this is the length for the Card Name, which is optional in the reply
                         {
@@ -223,7 +221,7 @@ namespace RMPD8
                                     }
                                     bool isNew = true;
 
-                                    NSString address = (NSString)((data[8]).ToString() + "." + data[9].ToString() + "." + data[10].ToString() + "." + data[11].ToString());
+                                    NSString address = (NSString)(data[8].ToString() + "." + data[9].ToString() + "." + data[10].ToString() + "." + data[11].ToString());
 
                                     // Replies from an address already listed are skipped.
                                     for (int i = 0; i < cboRemoteIP.Count; i++)
@@ -257,7 +255,6 @@ namespace RMPD8
                 }
                 catch
                 {
-                    response = null;
                     if (cboRemoteIP.Values[0].ToString() == "0.0.0.0")
                     {
                         AddText("Response TimeOut");

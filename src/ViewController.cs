@@ -219,7 +219,7 @@ namespace RMPD8
                 // Slider Tag is the last accepted gain for step limiting, not a channel index;
                 // handlers find the slider's channel by searching lGain.
                 lGain[n].Tag = 0;
-                lGain[n].Activated += new EventHandler(knob_Clicked);
+                lGain[n].Activated += knob_Clicked;
                 lGain[n].IntValue = 0;
                 // Seven tick marks span 0..60 in 10 dB steps; line mode changes this to four over
                 // 0..30.
