@@ -563,7 +563,7 @@ namespace RMPD8
             }
 
             // FPLock is device-wide, so it is queried once, not per channel.
-            str = "get IO:Event/Dev/FPLock 0 0" + strEnding;
+            str = "get " + strFPLock + " 0 0" + strEnding;
             byte[] txLock = new ASCIIEncoding().GetBytes(str);
             try
             {

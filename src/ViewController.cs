@@ -569,13 +569,13 @@ namespace RMPD8
             if (bFPLock.Layer.BackgroundColor == NSColor.Green.CGColor)
             {
                 bFPLock.Layer.BackgroundColor = NSColor.ControlBackground.CGColor;
-                str = "set IO:Event/Dev/FPLock 0 0 0" + strEnding;
+                str = "set " + strFPLock + " 0 0 0" + strEnding;
                 UnitFPLock[UnitId] = 0;
             }
             else
             {
                 bFPLock.Layer.BackgroundColor = NSColor.Green.CGColor;
-                str = "set IO:Event/Dev/FPLock 0 0 1" + strEnding;
+                str = "set " + strFPLock + " 0 0 1" + strEnding;
                 UnitFPLock[UnitId] = 1;
             }
             {
