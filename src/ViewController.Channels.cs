@@ -42,7 +42,7 @@ namespace RMPD8
         string strFPLock = "IO:Event/Dev/FPLock";
         string strChannelName = "IO:Current/InCh/ChnName";
 
-		#endregion real
+		#endregion RMP32
 
 		string strOK = "OK";
 		string strNOTIFY = "NOTIFY";
