@@ -502,11 +502,11 @@ namespace RMPD8
             System.Net.IPHostEntry ipEntry = System.Net.Dns.GetHostEntry(strHostName);
 
             System.Net.IPAddress[] addr = ipEntry.AddressList;
-            foreach (IPAddress nn in addr)
+            foreach (IPAddress address in addr)
             {
-                if (nn.AddressFamily.ToString() == "InterNetwork")
+                if (address.AddressFamily.ToString() == "InterNetwork")
                 {
-                    MyIP = nn.ToString();
+                    MyIP = address.ToString();
                 }
             }
             txtMyIP.StringValue = MyIP;
