@@ -184,8 +184,9 @@ namespace RMPD8.Tests
 				Assert.EndsWith(" Green", screen["btn_48V_1"]);
 				Assert.EndsWith(" LightGray", screen["btn_Pad_1"]);
 
-				units.Expect("^127.0.0.3 < set IO:Current/InCh/48VOn 0 0 1$");
-				units.Expect("^127.0.0.2 < set IO:Current/InCh/PadOn 0 0 1$");
+				// The two units print from their own threads, in either order.
+				string first = units.Expect("^127.0.0.(3 < set IO:Current/InCh/48VOn|2 < set IO:Current/InCh/PadOn) 0 0 1$");
+				units.Expect(first.StartsWith("127.0.0.3") ? "^127.0.0.2 < set IO:Current/InCh/PadOn 0 0 1$" : "^127.0.0.3 < set IO:Current/InCh/48VOn 0 0 1$");
 				Assert.False(units.Saw("^127.0.0.2 < set IO:Current/InCh/48VOn"));
 				Assert.False(units.Saw("^127.0.0.3 < set IO:Current/InCh/PadOn"));
 			}
